@@ -260,6 +260,7 @@ namespace ShutterTimer
                 cam.Initialized += new EventHandler<Microsoft.Devices.CameraOperationCompletedEventArgs>(cam_Initialized);
                 cam.CaptureCompleted += new EventHandler<Microsoft.Devices.CameraOperationCompletedEventArgs>(cam_CaptureCompleted);
                 cam.CaptureImageAvailable += new EventHandler<Microsoft.Devices.ContentReadyEventArgs>(cam_CaptureImageAvailable);
+                cam.CaptureThumbnailAvailable += new EventHandler<Microsoft.Devices.ContentReadyEventArgs>(cam_CaptureThumbnailAvailable);
                 cam.CaptureStarted +=new EventHandler(cam_CaptureStarted);
                 Microsoft.Devices.CameraButtons.ShutterKeyHalfPressed += new EventHandler(OnButtonHalfPress);
                 Microsoft.Devices.CameraButtons.ShutterKeyPressed += new EventHandler(OnButtonFullPress);

@@ -88,8 +88,14 @@ namespace PhoneHost
                     Frame.Return();
                     break;
                 case "wait" when double.TryParse(name, out double seconds):
-                    Pump(TimeSpan.FromSeconds(seconds));
-                    break;
+                    string shown = null;
+                    Deployment.Current.Dispatcher.Run(() =>
+                    {
+                        if (Screen() != shown)
+                            Console.Write(shown = Screen());
+                        return false;
+                    }, TimeSpan.FromSeconds(seconds));
+                    return true;
                 default:
                     return Unknown("unknown command: " + line);
             }
