@@ -48,8 +48,9 @@ namespace PhoneHost
             switch (words[0])
             {
                 case "tap":
-                    if (!Tap(line.Trim().Substring(4).Trim()))
-                        return Unknown("nothing to tap named " + line.Trim().Substring(4).Trim());
+                    string shownText = line.Trim().Substring(3).Trim();
+                    if (!Tap(shownText))
+                        return Unknown("nothing to tap named " + shownText);
                     break;
                 case "type":
                     TextBox box = Visible(Page).OfType<TextBox>().FirstOrDefault(t => t.Name == name);

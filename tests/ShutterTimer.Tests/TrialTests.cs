@@ -27,7 +27,7 @@ namespace ShutterTimer.Tests
         }
 
         [Fact]
-        public void FullLicenceIsReadOnActivationAndPhotosUseNoShots()
+        public void LicenceIsReadOnActivationAndAtLaunchAndAFullOneUsesNoShots()
         {
             LicenseInformation.Full = true;
             Run("deactivate", "activate");
@@ -35,6 +35,9 @@ namespace ShutterTimer.Tests
             Run("tap 设置", "type txtTimer 1", "tap 保存", "tap 开始", "wait 1.5");
             Assert.Equal(3, new AppSettings().TrialCount);
             Assert.DoesNotContain("你有", Run("tap 设置"));
+            LicenseInformation.Full = false;
+            Restart();
+            Assert.True(Phone.App.IsTrial);
         }
     }
 }
