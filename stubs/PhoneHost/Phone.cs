@@ -34,7 +34,7 @@ namespace PhoneHost
             App = new App();
             PhoneApplicationService.Current.Launch();
             Frame.Navigate(new Uri("/ShutterTimer/MainPage.xaml", UriKind.Relative));
-            Pump(TimeSpan.Zero);
+            RunQueued();
             Console.Write(Screen());
         }
 
@@ -92,22 +92,24 @@ namespace PhoneHost
                     string shown = null;
                     Deployment.Current.Dispatcher.Run(() =>
                     {
-                        if (Screen() != shown)
-                            Console.Write(shown = Screen());
+                        string now = Screen();
+                        if (now != shown)
+                            Console.Write(shown = now);
                         return false;
                     }, TimeSpan.FromSeconds(seconds));
                     return true;
                 default:
                     return Unknown("unknown command: " + line);
             }
-            Pump(TimeSpan.Zero);
+            RunQueued();
             Console.Write(Screen());
             return true;
         }
 
-        public void Pump(TimeSpan time)
+        // The work the command queued on the UI thread (such as a camera getting ready) is done before the screen shows.
+        static void RunQueued()
         {
-            Deployment.Current.Dispatcher.Run(() => false, time);
+            Deployment.Current.Dispatcher.Run(() => true, TimeSpan.Zero);
         }
 
         static bool Unknown(string text)
