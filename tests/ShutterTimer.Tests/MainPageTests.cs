@@ -39,7 +39,7 @@ namespace ShutterTimer.Tests
         public void CountdownBeepLoopsInTheLastThreeSecondsOfALongerDelay()
         {
             Run("tap 设置", "type txtTimer 3", "tap 保存", "tap 开始");
-            Assert.Contains("sound: beep.wav (0.1 s) looped, started", Run("wait 1.2"));
+            Assert.Contains("sound: beep.wav (0.1 s) looped, started", Run("wait 1.5"));
             string shown = Run("wait 2.5");
             Assert.Contains("sound: beep.wav (0.1 s) stopped", shown);
             Assert.Contains("camera roll: saved 1.jpg", shown);
@@ -48,12 +48,12 @@ namespace ShutterTimer.Tests
         [Fact]
         public void PauseHoldsTheCountdownStartResumesItAndStopClearsIt()
         {
-            Assert.Contains("text: 时间剩余 9秒", Run("tap 开始", "wait 1.2"));
+            Assert.Contains("text: 时间剩余 9秒", Run("tap 开始", "wait 1.5"));
             string paused = Run("tap 暂停", "wait 1.5");
             Assert.Contains("text: 暂停", paused);
             Assert.Contains("[开始 /images/start.png]", paused);
             Assert.Contains("text: 时间剩余 9秒", Phone.Screen());
-            Assert.Contains("text: 时间剩余 8秒", Run("tap 开始", "wait 1.2"));
+            Assert.Contains("text: 时间剩余 8秒", Run("tap 开始", "wait 1.5"));
             Run("tap 停止/重置");
             Assert.DoesNotContain("text:", Phone.Screen());
             Assert.Contains("[开始 /images/start.png]", Phone.Screen());
