@@ -82,19 +82,20 @@ namespace Microsoft.Devices
             new Thread(() =>
             {
                 CaptureStarted?.Invoke(this, EventArgs.Empty);
-                CaptureImageAvailable?.Invoke(this, new ContentReadyEventArgs(Placeholder()));
-                CaptureThumbnailAvailable?.Invoke(this, new ContentReadyEventArgs(Placeholder()));
+                CaptureImageAvailable?.Invoke(this, new ContentReadyEventArgs(new MemoryStream(PlaceholderJpeg)));
+                CaptureThumbnailAvailable?.Invoke(this, new ContentReadyEventArgs(new MemoryStream(PlaceholderJpeg)));
                 CaptureCompleted?.Invoke(this, new CameraOperationCompletedEventArgs());
             }).Start();
         }
 
-        static Stream Placeholder()
+        static readonly byte[] PlaceholderJpeg = ReadPlaceholder();
+
+        static byte[] ReadPlaceholder()
         {
-            var photo = new MemoryStream();
-            using (Stream jpeg = typeof(PhotoCamera).Assembly.GetManifestResourceStream("placeholder.jpg"))
-                jpeg.CopyTo(photo);
-            photo.Position = 0;
-            return photo;
+            var jpeg = new MemoryStream();
+            using (Stream resource = typeof(PhotoCamera).Assembly.GetManifestResourceStream("placeholder.jpg"))
+                resource.CopyTo(jpeg);
+            return jpeg.ToArray();
         }
     }
 

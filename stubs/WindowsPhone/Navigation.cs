@@ -83,7 +83,6 @@ namespace Microsoft.Phone.Controls
 
     public class PhoneApplicationFrame : ContentControl
     {
-        static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
         readonly Stack<PhoneApplicationPage> backStack = new Stack<PhoneApplicationPage>();
 
         public event EventHandler<NavigationEventArgs> Navigated;
@@ -111,7 +110,7 @@ namespace Microsoft.Phone.Controls
             }
             string className;
             using (xaml)
-                className = (string)XDocument.Load(xaml).Root.Attribute(X + "Class");
+                className = (string)XDocument.Load(xaml).Root.Attribute(XamlLoader.X + "Class");
             PhoneApplicationPage old = Page;
             old?.OnNavigatingFrom(new NavigatingCancelEventArgs());
             var page = (PhoneApplicationPage)Activator.CreateInstance(Application.Current.GetType().Assembly.GetType(className));

@@ -12,7 +12,7 @@ namespace System.Windows
 {
     internal static class XamlLoader
     {
-        static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
+        internal static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
         static readonly string[] PresentationNamespaces = { "System.Windows.Controls", "System.Windows.Media", "System.Windows" };
 
         public static void Load(object root, XElement xml)
