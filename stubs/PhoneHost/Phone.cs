@@ -118,11 +118,11 @@ namespace PhoneHost
             return true;
         }
 
-        // An element's x:Name, or the shown text of an app bar button, a radio button or a check box.
+        // An element's x:Name, or the shown text of an app bar button (or the text it first showed), a radio button or a check box.
         bool Tap(string name)
         {
             object target = Visible(Page).FirstOrDefault(o => o is FrameworkElement e && e.Name == name || o is ToggleButton t && t.Content as string == name)
-                ?? Page.ApplicationBar?.Buttons.Cast<ApplicationBarIconButton>().FirstOrDefault(b => b.Text == name);
+                ?? Page.ApplicationBar?.Buttons.Cast<ApplicationBarIconButton>().FirstOrDefault(b => b.Text == name || b.FirstText == name);
             switch (target)
             {
                 case Button button:

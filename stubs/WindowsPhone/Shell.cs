@@ -83,8 +83,19 @@ namespace Microsoft.Phone.Shell
             IconUri = iconUri;
         }
 
+        string text;
+
         public Uri IconUri { get; set; }
-        public string Text { get; set; }
+
+        public string Text
+        {
+            get { return text; }
+            set { text = value; FirstText ??= value; }
+        }
+
+        // The text the button first showed: the host taps the button by it too, as a user taps the same place.
+        public string FirstText { get; private set; }
+
         public bool IsEnabled { get; set; } = true;
         public event EventHandler Click;
 

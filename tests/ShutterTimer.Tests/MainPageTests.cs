@@ -49,7 +49,7 @@ namespace ShutterTimer.Tests
         public void PauseHoldsTheCountdownStartResumesItAndStopClearsIt()
         {
             Assert.Contains("text: 时间剩余 9秒", Run("tap 开始", "wait 1.5"));
-            string paused = Run("tap 暂停", "wait 1.5");
+            string paused = Run("tap 开始", "wait 1.5");
             Assert.Contains("text: 暂停", paused);
             Assert.Contains("[开始 /images/start.png]", paused);
             Assert.Contains("text: 时间剩余 9秒", Phone.Screen());
