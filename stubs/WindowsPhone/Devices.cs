@@ -40,7 +40,8 @@ namespace Microsoft.Devices
             new Size(640, 480), new Size(1280, 960), new Size(1600, 1200), new Size(2048, 1536), new Size(2592, 1944)
         };
 
-        public Size Resolution { get; set; }
+        // A new camera starts at the device's own settings until the app sets its own.
+        public Size Resolution { get; set; } = new Size(640, 480);
 
         public event EventHandler<CameraOperationCompletedEventArgs> Initialized;
 
@@ -64,7 +65,7 @@ namespace Microsoft.Devices
             Active = this;
         }
 
-        public FlashMode FlashMode { get; set; }
+        public FlashMode FlashMode { get; set; } = FlashMode.Auto;
 
         public event EventHandler CaptureStarted;
         public event EventHandler<ContentReadyEventArgs> CaptureImageAvailable;
