@@ -127,7 +127,6 @@ namespace ShutterTimer
             {
                 PhoneApplicationService.Current.UserIdleDetectionMode = IdleDetectionMode.Enabled; //恢复锁屏...
             }
-            savedCounter = 0;
             try
             {
 
@@ -163,6 +162,8 @@ namespace ShutterTimer
                 else
                 {
                     GetSettings();
+                    savedCounter = 0;
+                    paused = false;
                     timer.Start();
                     GrdRepeat.Visibility = System.Windows.Visibility.Visible;
                     GrdTimer.Visibility = System.Windows.Visibility.Visible;
@@ -313,7 +314,7 @@ namespace ShutterTimer
             readyToTakePicture = true;
             btnStart.IsEnabled = true;
             paused = false;
-            pauseEnable = false;
+            pauseEnable = repeater > 0;
         }
 
 

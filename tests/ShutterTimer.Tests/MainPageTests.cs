@@ -57,6 +57,21 @@ namespace ShutterTimer.Tests
             Run("tap 停止/重置");
             Assert.DoesNotContain("text:", Phone.Screen());
             Assert.Contains("[开始 /images/start.png]", Phone.Screen());
+            Run("tap 开始", "tap 开始", "tap 停止/重置", "tap 开始", "tap 开始");
+            Assert.Contains("text: 暂停", Phone.Screen());
+        }
+
+        [Fact]
+        public void PauseAfterAPhotoOfASeriesHoldsItAndResumeTakesTheRest()
+        {
+            Run("tap 设置", "type txtTimer 2", "type txtRepeatSetting 2", "tap 保存", "tap 开始");
+            Assert.Contains("camera roll: saved 1.jpg", Run("wait 3.5"));
+            string paused = Run("tap 开始", "wait 3");
+            Assert.Contains("text: 暂停", paused);
+            Assert.DoesNotContain("saved", paused);
+            string resumed = Run("tap 开始", "wait 3");
+            Assert.Contains("camera roll: saved 2.jpg", resumed);
+            Assert.Contains("message: 已完成 2 照片拍摄", resumed);
         }
 
         [Fact]
