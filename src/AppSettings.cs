@@ -28,7 +28,7 @@ namespace ShutterTimer
         const string txtFlashDefaultValue = "Auto";
         const bool chkBoxShutterDefaultValue = true;
         const bool chkBoxCountDownDefaultValue = true;
-        const bool chkBoxDisableLockValueName = false;
+        const bool chkBoxDisableLockDefaultValue = false;
         const int trialCountValueDefault = 3;
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace ShutterTimer
         {
             get
             {
-                return this.GetValueOrDefault<string>(txtRepeatKeyName, "1");
+                return this.GetValueOrDefault<string>(txtRepeatKeyName, txtRepeatDefaultValue);
             }
             set
             {
@@ -195,7 +195,7 @@ namespace ShutterTimer
         {
             get
             {
-                return GetValueOrDefault(chkBoxDisableLockKeyName, chkBoxDisableLockValueName);
+                return GetValueOrDefault(chkBoxDisableLockKeyName, chkBoxDisableLockDefaultValue);
             }
             set
             {
