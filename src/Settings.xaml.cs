@@ -51,10 +51,10 @@ namespace ShutterTimer
             }
         }
 
-        private bool doValueValidation(string inputControl, string displayName)
+        private bool doValueValidation(string inputText, string displayName)
         {
             long result;
-            bool valueParsed = long.TryParse(inputControl, out result);
+            bool valueParsed = long.TryParse(inputText, out result);
             if (!valueParsed)
             {
                 MessageBox.Show(string.Format("{0} 不是一个有效的数值,请重试.", displayName));
@@ -190,9 +190,6 @@ namespace ShutterTimer
                     grdRes.ColumnDefinitions.Add(wPaneCol);
                     grdRes.RowDefinitions.Add(wPaneRow);
 
-                    Thickness margin = new Thickness();
-                    margin.Top = 0;
-                    margin.Bottom = 0;
                     Size thisSize = sizes.ElementAt(i);
 
 
@@ -242,7 +239,7 @@ namespace ShutterTimer
         void rdRes_Checked(object sender, RoutedEventArgs e)
         {
             RadioButton rd = (RadioButton)sender;
-            settings.ResSetting = (string)rd.Content.ToString();
+            settings.ResSetting = rd.Content.ToString();
             rd = null;
         }
 
