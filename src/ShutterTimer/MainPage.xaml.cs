@@ -227,10 +227,9 @@ namespace ShutterTimer
                 if (cam != null && settings.ResSetting != "")
                 {
                     
-                    String lng = settings.ResSetting;
-                    String[] lngx = lng.Split('M');
-                    String[] temp = lngx[1].Split('x');
-                    resSize = new Size(Double.Parse(temp[0].Replace("(", string.Empty)), Double.Parse(temp[1].Replace(")", string.Empty)));
+                    String[] splitResolutionSetting = settings.ResSetting.Split('M');
+                    String[] splitResString = splitResolutionSetting[1].Split('x');
+                    resSize = new Size(Double.Parse(splitResString[0].Replace("(", string.Empty)), Double.Parse(splitResString[1].Replace(")", string.Empty)));
                 }
             }
             catch
@@ -401,8 +400,6 @@ namespace ShutterTimer
                 GetSettings();
                 IEnumerable<Size> res = cam.AvailableResolutions;                
                 int j = 0;
-                Double o = resSize.Width;
-                Double p = resSize.Height;
                 Size sel = new Size();
                 int count = res.Count();
                 int i = 0;
@@ -411,7 +408,7 @@ namespace ShutterTimer
                 {
                     j = i;
                     sel = res.ElementAt(i);
-                    if (sel.Height == (int)p && sel.Width == (int)o)
+                    if (sel.Height == resSize.Height && sel.Width == resSize.Width)
                     {
                         break;
                     }
@@ -451,8 +448,6 @@ namespace ShutterTimer
 
         void setOrientation(PageOrientation e)
         {
-            int rotation = 180;
-
             switch (e)
             {
 
@@ -502,7 +497,7 @@ namespace ShutterTimer
                     {
                         CenterX = 0.5,
                         CenterY = 0.5,
-                        Rotation = rotation,
+                        Rotation = 180,
                     };
                     viewfinderCanvas.Height = 480;
                     viewfinderCanvas.Width = 640;
@@ -516,7 +511,6 @@ namespace ShutterTimer
             txtRemaining.HorizontalAlignment = HorizontalAlignment.Left;
             txtSummary.HorizontalAlignment = HorizontalAlignment.Center;
             txtSummary.VerticalAlignment = VerticalAlignment.Center;
-            Thickness txtRemainingMargin = new Thickness(0, 0, 0, 0);
             txtTimer.HorizontalAlignment = HorizontalAlignment.Left;
             txtTimer.VerticalAlignment = VerticalAlignment.Bottom;
             txtTimer.UpdateLayout();

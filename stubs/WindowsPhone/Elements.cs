@@ -32,22 +32,6 @@ namespace System.Windows
         public double Height { get; set; }
     }
 
-    public struct Thickness
-    {
-        public Thickness(double left, double top, double right, double bottom)
-        {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
-        }
-
-        public double Left { get; set; }
-        public double Top { get; set; }
-        public double Right { get; set; }
-        public double Bottom { get; set; }
-    }
-
     public struct GridLength
     {
         public static GridLength Auto
